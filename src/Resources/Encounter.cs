@@ -101,10 +101,10 @@ namespace Astrozoology.Resources
             if (endDist == EncounterManager.DISTANCE.FAR)
                 return responses[(int)RESPONSETYPES.MOVE_FAR];
             // moved closer
-            if (endDist == EncounterManager.DISTANCE.NEAR)
+            if (endDist == EncounterManager.DISTANCE.CLOSE)
                 return responses[(int)RESPONSETYPES.MOVE_CLOSE];
             // moved away, but not far away
-            if (startDist == EncounterManager.DISTANCE.NEAR)
+            if (startDist == EncounterManager.DISTANCE.CLOSE)
                 return responses[(int)RESPONSETYPES.MOVEOUT_MED];
             // moved closer, but not that close
             return responses[(int)RESPONSETYPES.MOVEIN_MED];

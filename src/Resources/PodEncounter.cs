@@ -14,7 +14,7 @@ namespace Astrozoology.Resources
         string poppedFilePath;
         ExperimentResponse popResponse;
         /// <summary>
-        /// Primed is set on reaching NEAR; disarmed is set once, on the first NEAR to MEDIUM move
+        /// Primed is set on reaching CLOSE; disarmed is set once, on the first CLOSE to MEDIUM move
         /// after priming, and both never clear.
         /// </summary>
         bool popPrimed = false;
@@ -49,7 +49,7 @@ namespace Astrozoology.Resources
             EncounterManager.DISTANCE endDist)
         {
             // if pod hasn't been popped and it's just been primed, players are jumping on the pod
-            if (!popDisarmed && popPrimed && startDist == EncounterManager.DISTANCE.NEAR && endDist == EncounterManager.DISTANCE.MEDIUM)
+            if (!popDisarmed && popPrimed && startDist == EncounterManager.DISTANCE.CLOSE && endDist == EncounterManager.DISTANCE.MEDIUM)
             {
                 // disarm the poddie without messing up responses
                 popDisarmed = true;
@@ -68,7 +68,7 @@ namespace Astrozoology.Resources
                 // don't have to set pop points bc there's no reexperimenting after it would be popped
             }
             // Run the base if the check fails
-            if (endDist == EncounterManager.DISTANCE.NEAR)
+            if (endDist == EncounterManager.DISTANCE.CLOSE)
                 // after the low-threshold movemnet, pod is primed
                 popPrimed = true;
             // The popped move still gets its answer from the newly loaded responses.
