@@ -31,8 +31,8 @@ public partial class HoldPanelButton : PanelButton {
 	}
 	
 	public override void Disable() {
-		base.Disable();
 		Unhold();
+		base.Disable();
 	}
 	
 	private void Hold() {

@@ -101,11 +101,11 @@ public partial class PlayerRover : Node2D
 
     private void FinishPing()
     {
-        // Spots are revealed when the pulse animation finishes, measured from where the rover is
-        // at that moment, not where the ping started.
+        // Spots are revealed when the pulse animation finishes, measured from where the pulse was
+        // sent, even if the rover has moved on since.
         CreatureSpot.PingAll();
 
-        List<CreatureSpot> spots = CreatureSpot.GetSpotsInRange(GlobalPosition, pingRange);
+        List<CreatureSpot> spots = CreatureSpot.GetSpotsInRange(pingAnim.GlobalPosition, pingRange);
         foreach (CreatureSpot spot in spots)
             spot.Reveal();
     }
