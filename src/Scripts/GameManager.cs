@@ -36,30 +36,30 @@ public partial class GameManager : Node2D {
 		RemoveChild(localNavScreen);
 		// Attaching runs the node's tree-entry callbacks again, so each switch re-enters the
 		// screen rather than resuming it.
-		AddChild(interstellarManager, @internal: Node.InternalMode.Disabled);
+		AddChild(interstellarManager);
 		interstellarManager.TryOutro();
 	}
 
 	public void EnterArea(DestinationData dest) {
 		RemoveChild(interstellarManager);
-		AddChild(localNavScreen, @internal: Node.InternalMode.Disabled);
+		AddChild(localNavScreen);
 		localNavScreen.LoadDest(dest);
 	}
 
 	public void LeaveEncounter() {
 		RemoveChild(encounterManager);
-		AddChild(localNavScreen, @internal: Node.InternalMode.Disabled);
+		AddChild(localNavScreen);
 	}
 
 	public void StartEncounter(string fileName) {
 		RemoveChild(localNavScreen);
-		AddChild(encounterManager, @internal: Node.InternalMode.Disabled);
+		AddChild(encounterManager);
 		encounterManager.StartEncounter(fileName);
 	}
 
 	public void StartEncounter(Encounter encounter) {
 		RemoveChild(localNavScreen);
-		AddChild(encounterManager, @internal: Node.InternalMode.Disabled);
+		AddChild(encounterManager);
 		encounterManager.StartEncounter(encounter);
 	}
 

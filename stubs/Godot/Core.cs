@@ -79,7 +79,6 @@ namespace Godot
     public class Node : GodotObject
     {
         public const long NotificationWMCloseRequest = 1006;
-        public enum InternalMode { Disabled, Front, Back }
 
         string name;
         readonly List<Node> children = new();
@@ -95,7 +94,7 @@ namespace Godot
         /// Under a node in the tree, the child enters it: _EnterTree parent first, then _Ready
         /// children first, the first time only.
         /// </summary>
-        public void AddChild(Node node, bool forceReadableName = false, InternalMode @internal = InternalMode.Disabled)
+        public void AddChild(Node node)
         {
             node.parent = this;
             children.Add(node);
