@@ -13,15 +13,15 @@ public static class AZExtensions
 		{
 			foreach (Node child in parent.GetChildren())
 			{
-				if (child is T match) return match as T;
-				var match2 = GetChildOfType<T>(child, true);
-				if (match2 != null) return match2;
+				if (child is T match) return match;
+				var descendant = GetChildOfType<T>(child, true);
+				if (descendant != null) return descendant;
 			}
 			return null;
 		}
 		foreach (Node child in parent.GetChildren())
 		{
-			if (child is T match) return match as T;
+			if (child is T match) return match;
 		}
 		return null;
 	}
