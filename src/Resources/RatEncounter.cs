@@ -30,12 +30,12 @@ public partial class RatEncounter : Encounter
         // follows in the same file, so the file must end with it.
         ReadFile(awakeExperimentFile);
         
-        // Fall-asleep block: "$"-separated lines, an integer degree, then a line that is "fail"
-        // for a failed response.
+        // Fall-asleep block: "$"-separated lines, an integer point count, then a line that is
+        // "fail" for a failed response.
         string[] lines = awakeExperimentFile.GetCsvLine("$"); 
-        int degree = int.Parse(awakeExperimentFile.GetLine());
-        bool boom = awakeExperimentFile.GetLine().Equals("fail");
-        fallAsleepResponse = new ExperimentResponse(lines, degree, boom);
+        int points = int.Parse(awakeExperimentFile.GetLine());
+        bool fail = awakeExperimentFile.GetLine().Equals("fail");
+        fallAsleepResponse = new ExperimentResponse(lines, points, fail);
     }
     
     public override ExperimentResponse GetMovementResponse(EncounterManager.DISTANCE startDist, EncounterManager.DISTANCE endDist)
