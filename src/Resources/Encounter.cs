@@ -85,7 +85,7 @@ namespace Astrozoology.Resources
                 int points = int.Parse(file.GetLine());
                 // Only the exact text "fail" marks a failure; any other line, including an empty
                 // one, is a success.
-                bool fail = file.GetLine().Equals(("fail"));
+                bool fail = file.GetLine().Equals("fail");
                 responses[i] = new ExperimentResponse(lines, points, fail);
             }
         }

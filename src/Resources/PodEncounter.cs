@@ -40,7 +40,7 @@ namespace Astrozoology.Resources
             // The pop response follows the fourteen regular entries and uses the same three-line
             // layout.
             int points = int.Parse(file.GetLine());
-            bool fail = file.GetLine().Equals(("fail"));
+            bool fail = file.GetLine().Equals("fail");
             popResponse = new ExperimentResponse(lines, points, fail);
         }
 
