@@ -1,4 +1,5 @@
 using Godot;
+using Astrozoology.Resources;
 
 namespace Astrozoology.Scripts;
 
@@ -8,13 +9,13 @@ public partial class ExperimentButton : PanelButton
     [Signal]
     public delegate void DoExperimentEventHandler(int experiment);
 
-    [Export] private Astrozoology.Resources.Encounter.EXPERIMENTS experiment;
+    [Export] private Encounter.EXPERIMENTS experiment;
     public bool RequiresCloseRange()
     {
         return experiment switch
         {
-            Astrozoology.Resources.Encounter.EXPERIMENTS.SCAN => true,
-            Astrozoology.Resources.Encounter.EXPERIMENTS.SAMPLE => true,
+            Encounter.EXPERIMENTS.SCAN => true,
+            Encounter.EXPERIMENTS.SAMPLE => true,
             _ => false,
         };
     }
