@@ -51,8 +51,7 @@ public partial class EncounterManager : Node2D
     /// </summary>
     public void StartEncounter(string fileName)
     {
-        string fullName = ENCOUNTERS_FOLDER + fileName;
-        curEncounter = new Encounter(fullName);
+        curEncounter = new Encounter(ENCOUNTERS_FOLDER + fileName);
         failureQueued = false;
 
         // reset distance indicator
